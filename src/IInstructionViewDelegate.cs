@@ -1,0 +1,6 @@
+public interface IInstructionViewDelegate
+{
+	/* Delegate methods
+	 */
+	void instructionsDone();
+}

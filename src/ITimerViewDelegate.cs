@@ -1,0 +1,6 @@
+public interface ITimerViewDelegate {
+	/// <summary>
+	/// Remaining time is given as minutes and seconds.
+	/// </summary>
+	void warnTime (int mins, int secs);
+}
