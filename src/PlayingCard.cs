@@ -18,3 +18,10 @@ public enum EnumTileState
     Revealed = 2,
     Bombed = 3
 }
+
+/// <summary>
+/// Card of the card game, named by its delegate interface only.
+/// </summary>
+public class PlayingCard
+{
+}

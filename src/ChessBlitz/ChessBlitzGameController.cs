@@ -112,7 +112,7 @@ namespace ChessBlitz
             // to this signal see the player turn announced but may still read the previous round's
             // team.
             GlobalContext.Invoke<StartTurnSignal>(ChessTeamEnum.Player);
-            timerView.setScore(0f);
+            timerView.setScore(0f, false);
 
             // score is reset for this round
             session.resetScore();
@@ -188,12 +188,32 @@ namespace ChessBlitz
             AudioModel.TriggerImpact(AudioModel.Impact.Light) ;
             
             audioModel.Play(audioModel.playerCheckPlaced);
+
+            // Every player move counts; a King move scores by the moves made since the last one.
+            if (piece.Team == ChessTeamEnum.Player)
+            {
+                session.totalMoves++;
+                if (piece.Type == ChessPieceEnum.King)
+                {
+                    session.score += session.kingMovesBonus[Mathf.Min((int)session.movesSinceLastKingMove, session.kingMovesBonus.Length - 1)];
+                    session.movesSinceLastKingMove = 0;
+                    timerView.setScore(session.score, true);
+                }
+                else
+                {
+                    session.movesSinceLastKingMove++;
+                }
+            }
             GlobalContext.Invoke<ConsumeTurnActionSignal>(1);
         }
 
         [ListenTo(typeof(ChessPieceSignals.ChessPieceCapturedSignal))]
         public void OnChessPieceCapturedSignal(ChessPiece piece, ChessPiece capturedByPiece)
         {
+            // Only the player's King can take the Goal: it has completed the path.
+            if (piece.Type == ChessPieceEnum.Goal)
+                OnPathCompleteSignal();
+
             piece.mTransform.SetAsLastSibling();
             // The fade (0.49s) ends just before the 0.5s rise finishes, so the piece is invisible
             // by the time its GameObject is deactivated. SetAsLastSibling draws it above the other
@@ -227,13 +247,17 @@ namespace ChessBlitz
             if (currentTurnTeam == ChessTeamEnum.Computer)
             {
                 ChessCaptureMove? move = null;
-                // When no capture exists, no move is made and no ConsumeTurnActionSignal fires, so
-                // the turn stays with the computer.
+                // When no capture exists, the computer spends its remaining actions, which hands
+                // the turn back to the player.
                 var result = TryGetCaptureMove(ref move);
                 if (result)
                 {
                     var capture = move.Value;
                     StartCoroutine(AnimateComputerMove(capture));
+                }
+                else
+                {
+                    GlobalContext.Invoke<ConsumeTurnActionSignal>(session.currentTurnNumActions);
                 }
             }
         }
@@ -254,6 +278,10 @@ namespace ChessBlitz
             yield return StartCoroutine(gameGrid.MoveToGridPos(capture.MovePiece, capture.ChessMove.ToPosition, moveTime, delegate { GlobalContext.Invoke<ChessPieceSignals.ChessPieceMovedSignal>(capture.MovePiece, capture.ChessMove.FromPosition, 0, 1); }));
             
             capture.MovePiece.SetGlow(false);
+
+            // With action points left, the computer goes on with its turn.
+            if (session.currentTurnTeam == ChessTeamEnum.Computer)
+                OnStartTurnSignal(ChessTeamEnum.Computer);
         }
 
         private bool TryGetCaptureMove(ref ChessCaptureMove? bestCapture)
@@ -455,6 +483,13 @@ namespace ChessBlitz
             if (reason == GameSession.EndGameReason.Complete)
             {
                 session.ScoreTimeBonus(timeNow);
+                var moveTier = session.getMoveTier();
+                if (GameType != GameTypeEnum.NoMoveBonus && moveTier < session.moveTierScores.Length)
+                {
+                    session.movesBonus = session.moveTierScores[moveTier];
+                    session.score += session.movesBonus;
+                }
+                timerView.setScore(session.score, true);
             }
             
             scoreSummaryView.gameObject.SetActive(true);
