@@ -28,18 +28,9 @@ namespace UnityEngine
             }
         }
 
-        public static GameObject Instantiate(GameObject original)
-        {
-            return Instantiate(original, null);
-        }
-
         /// <summary>Deep clone of the object, its children and components, references inside the copy remapped.</summary>
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
-            if (original == null)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var clones = new List<Component>();
             GameObject clone = CloneTree(original, map, clones);
@@ -127,11 +118,6 @@ namespace UnityEngine
                 go.transform.Attach(null);
                 MarkDestroyed(go);
                 Engine.Live.RemoveAll(o => o.destroyed);
-            }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Can't destroy Transform component of '" + obj.name + "'.");
-                return;
             }
             else if (obj is Component c)
             {
@@ -369,17 +355,6 @@ namespace UnityEngine
             }
             return coroutine;
         }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in Engine.Coroutines)
-            {
-                if (ReferenceEquals(c.owner, this))
-                {
-                    c.finished = true;
-                }
-            }
-        }
     }
 
     public class Transform : Component
@@ -464,11 +439,6 @@ namespace UnityEngine
         /// <summary>Fills bottom-left, top-left, top-right, bottom-right in world space.</summary>
         public void GetWorldCorners(Vector3[] fourCorners)
         {
-            if (fourCorners == null || fourCorners.Length < 4)
-            {
-                Debug.LogError("Calling GetWorldCorners with an array that is null or has less than 4 elements.");
-                return;
-            }
             Rect r = rect;
             Vector3 p = position;
             Vector3 s = WorldScale;

@@ -76,11 +76,6 @@ namespace UnityEngine
             Console.WriteLine("[log] " + message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.WriteLine("[warning] " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.WriteLine("[error] " + message);

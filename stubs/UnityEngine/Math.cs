@@ -56,7 +56,6 @@ namespace UnityEngine
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
 
@@ -102,11 +101,6 @@ namespace UnityEngine
         public static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            return LerpUnclamped(a, b, Mathf.Clamp01(t));
         }
 
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
@@ -183,44 +177,15 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public float x { get; set; }
-        public float y { get; set; }
-        public float width { get; set; }
-        public float height { get; set; }
+        public float x { get; }
+        public float y { get; }
+        public float width { get; }
+        public float height { get; }
 
-        public float xMin
-        {
-            get => x;
-            set
-            {
-                float max = xMax;
-                x = value;
-                width = max - value;
-            }
-        }
-
-        public float yMin
-        {
-            get => y;
-            set
-            {
-                float max = yMax;
-                y = value;
-                height = max - value;
-            }
-        }
-
-        public float xMax
-        {
-            get => x + width;
-            set => width = value - x;
-        }
-
-        public float yMax
-        {
-            get => y + height;
-            set => height = value - y;
-        }
+        public float xMin => x;
+        public float yMin => y;
+        public float xMax => x + width;
+        public float yMax => y + height;
 
         public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
 
@@ -286,15 +251,11 @@ namespace UnityEngine
         public const float PI = MathF.PI;
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int value) => Math.Abs(value);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
-        public static float Sin(float f) => MathF.Sin(f);
         public static float Cos(float f) => MathF.Cos(f);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
-        public static float Sqrt(float f) => MathF.Sqrt(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
 
         /// <summary>Halves go to the even neighbour, as in Unity.</summary>
@@ -336,12 +297,6 @@ namespace UnityEngine
         public static float Range(float min, float max)
         {
             return min + (max - min) * value;
-        }
-
-        /// <summary>max is exclusive.</summary>
-        public static int Range(int min, int max)
-        {
-            return max <= min ? min : rng.Next(min, max);
         }
     }
 }
