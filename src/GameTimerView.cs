@@ -680,9 +680,8 @@ public class GameTimerView : MonoBehaviour
         StartCoroutine (Anims.scale (go.transform, scoreScaleMin, scoreScaleMax, scoreScaleTime, delay, scoreScaleMode));
         StartCoroutine (Anims.move (go.transform, deltaOffset, endOffset, scoreAnimTime, delay, scoreFloatMode));
         StartCoroutine (Anims.fadeIn (got, scoreFadeTime, delay, Anims.Modes.EaseInOut, delegate {
-            // The fade-out waits so that it ends around scoreAnimTime after the label appears. A
-            // delay above scoreAnimTime - 0.3 makes this wait negative.
-            StartCoroutine (Anims.fadeOut (got, 0.2f, scoreAnimTime - (0.3f + delay), Anims.Modes.EaseIn, delegate {
+            // The fade-out waits so that it ends around scoreAnimTime after the label appears.
+            StartCoroutine (Anims.fadeOut (got, 0.2f, scoreAnimTime - 0.3f, Anims.Modes.EaseIn, delegate {
                 go.SetActive (false);
             }));
         }));
@@ -707,7 +706,7 @@ public class GameTimerView : MonoBehaviour
         StartCoroutine (Anims.scale (go.transform, scoreScaleMin, scoreScaleMax, scoreAnimTime, delay, scoreScaleMode));
         StartCoroutine (Anims.move (go.transform, deltaOffset, endOffset, scoreAnimTime, delay, mode));
         StartCoroutine (Anims.fadeIn (got, scoreFadeTime, delay, Anims.Modes.EaseInOut, delegate {
-            StartCoroutine (Anims.fadeOut (got, 0.2f, scoreAnimTime - (0.3f + delay), Anims.Modes.EaseIn, delegate {
+            StartCoroutine (Anims.fadeOut (got, 0.2f, scoreAnimTime - 0.3f, Anims.Modes.EaseIn, delegate {
                 go.SetActive (false);
             }));
         }));
@@ -1015,6 +1014,7 @@ public class GameTimerView : MonoBehaviour
         if (minInfoEffectTime > time) {
             delay = minInfoEffectTime - time;
         }
+        this.lastInfoEffectTime += delay;
 
         GameObject go = spawnScoreAdd ();
         Transform xform = go.transform;
@@ -1055,6 +1055,7 @@ public class GameTimerView : MonoBehaviour
         if (minInfoEffectTime > time) {
             delay = minInfoEffectTime - time;
         }
+        lastInfoEffectTime += delay;
 
         GameObject go = prefabPool.getInstance (infoPrefab);
         Transform xform = go.transform;
@@ -1144,6 +1145,7 @@ public class GameTimerView : MonoBehaviour
         if (minInfoEffectTime > time) {
             delay = minInfoEffectTime - time;
         }
+        lastInfoEffectTime += delay;
 
         GameObject go = prefabPool.getInstance (bonusAddPrefab);
         Transform xform = go.transform;
@@ -1233,6 +1235,7 @@ public class GameTimerView : MonoBehaviour
         if (minInfoEffectTime > time) {
             delay = minInfoEffectTime - time;
         }
+        lastInfoEffectTime += delay;
 
         Transform xform = go.transform;
         xform.SetParent (fxParent != null ? fxParent : transform.parent.parent, false);
@@ -1341,8 +1344,7 @@ public class GameTimerView : MonoBehaviour
             displayScore -= delta;
             if (displayScore < collectTarget) {
                 stopCollecting ();
-            } else {
-                // Unlike the upward branch, this recolours even when colorScoreCounting is off.
+            } else if (colorScoreCounting) {
                 score.color = customScoreColors ? colorScoreRemove : Colors.redLt ();
             }
         } else if (target > 0.0f) {

@@ -14,6 +14,11 @@ public class HudTests
         return count;
     }
 
+    static TMPro.TMP_Text Label(string text)
+    {
+        return System.Array.Find(Object.FindObjectsOfType<TMPro.TMP_Text>(), label => label.text == text);
+    }
+
     [Theory]
     [InlineData(GameTimerView.ScoreDeltaStyle.Default, 0f)]
     [InlineData(GameTimerView.ScoreDeltaStyle.Default, 300f)]
@@ -82,6 +87,12 @@ public class HudTests
         Assert.Equal(1, ActiveLabels("Bonus Round"));
         Assert.Equal(1, ActiveLabels("Round 4"));
         Assert.Equal(1, ActiveLabels("Final Round"));
+
+        // Each banner starts minInfoEffectTime after the one before it is due, not after its call.
+        var round = Label("Round 4");
+        for (int frame = 0; round.color.a < 1f && frame < 300; frame++)
+            Engine.RunFrame(Play.Step);
+        Assert.Equal(0f, Label("Final Round").color.a);
 
         Play.Wait(10f);
         Assert.Equal(0, ActiveLabels("Bonus Round") + ActiveLabels("Round 4") + ActiveLabels("Final Round") + ActiveLabels("Streak 3"));
