@@ -76,8 +76,7 @@ namespace ChessBlitz
                 var matchRules = MultiplayerModel.GetMatchRules();
                 if (matchRules != null)
                 {
-                    var typeString = String.Empty;
-                    if (matchRules.TryGetValue("gameType", out typeString))
+                    if (matchRules.TryGetValue("gameType", out var typeString))
                     {
                         // Enum.Parse is case-sensitive and throws on a string that names no
                         // GameTypeEnum value. The Default set above applies only when the key is
@@ -249,11 +248,9 @@ namespace ChessBlitz
                 ChessCaptureMove? move = null;
                 // When no capture exists, the computer spends its remaining actions, which hands
                 // the turn back to the player.
-                var result = TryGetCaptureMove(ref move);
-                if (result)
+                if (TryGetCaptureMove(ref move))
                 {
-                    var capture = move.Value;
-                    StartCoroutine(AnimateComputerMove(capture));
+                    StartCoroutine(AnimateComputerMove(move.Value));
                 }
                 else
                 {
@@ -286,15 +283,11 @@ namespace ChessBlitz
 
         private bool TryGetCaptureMove(ref ChessCaptureMove? bestCapture)
         {
-            // playerPieces is gathered but not read again in this method.
-            var playerPieces = gameGrid.GetChessPieces(ChessTeamEnum.Player);
-            
             var validMoves = new List<ChessCaptureMove>();
             
-            // Walks the piece types 0 through 5 by their ordinal, so this loop assumes
-            // ChessPieceEnum has exactly six values starting at 0. A type added past 5 would never
-            // be considered for a computer capture.
-            for (int pieceTypeValue = 0; pieceTypeValue <= 5; pieceTypeValue++)
+            // Walks the piece types from Pawn through King by their ordinal; the Goal, last in
+            // ChessPieceEnum, never moves.
+            for (int pieceTypeValue = 0; pieceTypeValue <= (int)ChessPieceEnum.King; pieceTypeValue++)
             {
                 var pieceType = (ChessPieceEnum) pieceTypeValue;
                 var pieces = gameGrid.GetChessPieces(pieceType, ChessTeamEnum.Computer);
@@ -305,10 +298,8 @@ namespace ChessBlitz
                     // destination cell is read as an occupied piece below. A non-capturing move
                     // here would leave otherPiece null and the Type read would throw.
                     var moves = gameGrid.GetValidMoves(piece, true);
-                    foreach (var chessMove in moves)
+                    foreach (var captureMove in moves)
                     {
-                        var captureMove = chessMove;
-                        
                         var otherPiece = gameGrid.pieces[captureMove.ToPosition.col, captureMove.ToPosition.row];
                         var value = (int)otherPiece.Type;
                         var captureMoveResult = new ChessCaptureMove
@@ -381,16 +372,16 @@ namespace ChessBlitz
             }
         }
         
-        private IEnumerator UndoMoveAnim(ChessMove chessyMove)
+        private IEnumerator UndoMoveAnim(ChessMove chessMove)
         {
-            GlobalContext.Invoke<ChessPieceSignals.ChessPieceSelectedSignal>(chessyMove.Piece, null);
-            gameGrid.ShowGlowAt(chessyMove.Piece.gridPosition);
+            GlobalContext.Invoke<ChessPieceSignals.ChessPieceSelectedSignal>(chessMove.Piece, null);
+            gameGrid.ShowGlowAt(chessMove.Piece.gridPosition);
             yield return new WaitForSeconds(.1f);
-            gameGrid.ShowGlowAt(chessyMove.FromPosition);
-            yield return StartCoroutine(gameGrid.MoveToGridPos(chessyMove.Piece, chessyMove.FromPosition, .1f, delegate(GridPosition finalPos)
+            gameGrid.ShowGlowAt(chessMove.FromPosition);
+            yield return StartCoroutine(gameGrid.MoveToGridPos(chessMove.Piece, chessMove.FromPosition, .1f, delegate(GridPosition finalPos)
             {
-                GlobalContext.Invoke<ChessPieceSignals.ChessPieceMoveUndoneSignal>(chessyMove.Piece);
-                GlobalContext.Invoke<ChessPieceSignals.ChessPieceSelectedSignal>(null, chessyMove.Piece);
+                GlobalContext.Invoke<ChessPieceSignals.ChessPieceMoveUndoneSignal>(chessMove.Piece);
+                GlobalContext.Invoke<ChessPieceSignals.ChessPieceSelectedSignal>(null, chessMove.Piece);
                 AudioModel.TriggerImpact(AudioModel.Impact.Light) ;
                 
                 audioModel.Play(audioModel.playerCheckPlaced);
