@@ -462,31 +462,31 @@ public class GameTimerView : MonoBehaviour
     /// </summary>
     public void spawnSecondWarnings (int secs)
     {
-        GameObject scoreAdd = prefabPool.getInstance (warnSecsPrefab);
-        if (scoreAdd != null) {
-            setText (scoreAdd, Formatter.commaSep (secs));
+        GameObject warnSecs = prefabPool.getInstance (warnSecsPrefab);
+        if (warnSecs != null) {
+            setText (warnSecs, Formatter.commaSep (secs));
 
             Vector3 animOffset = new Vector3 (0f, 0f);
             Vector3 animOffset2 = new Vector3 (0f, -70f);
-            Transform xform = scoreAdd.transform;
+            Transform xform = warnSecs.transform;
             if (timer != null) {
                 xform.position = timer.transform.position;
             }
             Vector3 startPos = xform.position + animOffset;
             Vector3 midPos = xform.position + animOffset2;
 
-            float scaleTime = 0.2f;
+            float fadeInTime = 0.2f;
 
-            float spreadTime = 0.3f;
+            float fadeOutTime = 0.3f;
             float delay = 0.5f;
 
-            StartCoroutine (Anims.fadeIn (scoreAdd, scaleTime, 0.0f, Anims.Modes.EaseInOut, delegate {
-                StartCoroutine (Anims.fadeOut (scoreAdd, spreadTime, delay, Anims.Modes.EaseInOut));
+            StartCoroutine (Anims.fadeIn (warnSecs, fadeInTime, 0.0f, Anims.Modes.EaseInOut, delegate {
+                StartCoroutine (Anims.fadeOut (warnSecs, fadeOutTime, delay, Anims.Modes.EaseInOut));
             }));
 
-            float scaleTime2 = 0.7f;
+            float scaleTime = 0.7f;
 
-            StartCoroutine (Anims.scale (xform, 0f, 1.0f, scaleTime2, 0f, Anims.Modes.Spring, null, null));
+            StartCoroutine (Anims.scale (xform, 0f, 1.0f, scaleTime, 0f, Anims.Modes.Spring, null, null));
             StartCoroutine (Anims.move (xform, startPos, midPos, 0.3f, 0f, Anims.Modes.EaseOut, null));
         }
     }
@@ -1162,8 +1162,8 @@ public class GameTimerView : MonoBehaviour
         // the nearest end. An empty array still fails.
         Image background = go.GetComponentInChildren<Image> ();
         if (combo) {
-            int bonIndex = Mathf.Clamp (bonusIndex, 0, comboSprites.Length - 1);
-            background.sprite = comboSprites [bonIndex];
+            int comboIndex = Mathf.Clamp (bonusIndex, 0, comboSprites.Length - 1);
+            background.sprite = comboSprites [comboIndex];
         } else {
             int streakIndex = Mathf.Clamp (bonusIndex, 0, streakSprites.Length - 1);
             background.sprite = streakSprites [streakIndex];
