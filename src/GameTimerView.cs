@@ -343,7 +343,7 @@ public class GameTimerView : MonoBehaviour
                 } else if (currentMins < 1 && currentSecs != lastSecs) {
                     if (currentSecs == 30 || currentSecs == 10) {
                         newMinWarning = true;
-                        infoText = Formatter.commaSep ((float)currentSecs, 0) + " seconds left";
+                        infoText = Formatter.commaSep (currentSecs, 0) + " seconds left";
                     }
                     // The countdown labels fire for 3, 2 and 1 only. Zero is excluded, and so is
                     // the whole path once time reaches 0.
@@ -400,7 +400,7 @@ public class GameTimerView : MonoBehaviour
                     str = currentMins.ToString () + ":0" + currentSecs.ToString ();
                 }
             } else {
-                if (currentSecs >= 10f) {
+                if (currentSecs >= 10) {
                     str = ":" + currentSecs.ToString ();
                 } else {
                     str = ":0" + currentSecs.ToString ();
@@ -643,7 +643,7 @@ public class GameTimerView : MonoBehaviour
 
     protected void spawnScoreDeltaEffect (float delta, Vector3 fromPos, ScoreDeltaStyle style = ScoreDeltaStyle.Default)
     {
-        string deltaStr = string.Empty;
+        string deltaStr;
         Color color;
         if (delta > 0.0f) {
             deltaStr = "+" + Formatter.commaSep (Mathf.RoundToInt (delta));
@@ -782,8 +782,7 @@ public class GameTimerView : MonoBehaviour
         Vector3 min_delta = Vector3.Max (corners2 [0] - corners1 [0], Vector3.zero);
         Vector3 max_delta = Vector3.Max (corners1 [2] - corners2 [2], Vector3.zero);
 
-        Vector3 xform_delta = min_delta - max_delta;
-        return xform_delta;
+        return min_delta - max_delta;
     }
 
     protected void animateDeltaEffectFlyToScore (GameObject go, Graphic got, float delay, Vector3 fromPos)
@@ -912,16 +911,14 @@ public class GameTimerView : MonoBehaviour
 
         Vector3 fromPos = camera3D.WorldToScreenPoint (fromPos3D);
         {
-            Vector3 deltaOffset2;
             Ray ray = cameraUI.ScreenPointToRay (fromPos);
             Plane plane = new Plane (Vector3.back, fromCenter);
             float t = 0.0f;
             if (plane.Raycast (ray, out t)) {
-                deltaOffset2 = ray.GetPoint (t);
+                deltaOffset = ray.GetPoint (t);
             } else {
-                deltaOffset2 = cameraUI.ScreenToWorldPoint (fromPos);
+                deltaOffset = cameraUI.ScreenToWorldPoint (fromPos);
             }
-            deltaOffset = deltaOffset2;
             endOffset = new Vector3 (Mathf.Lerp (scoreWorldRect.xMin, scoreWorldRect.center.x, 0.75f), scoreWorldRect.center.y, 0f);
             endOffset += (Vector3.up) * Mathf.Lerp (-10f, 10f, UnityEngine.Random.value);
             endOffset += Vector3.right * scoreOffsetSide * Mathf.Lerp (scoreSideOffsetMin, scoreSideOffsetMax, UnityEngine.Random.value);
@@ -969,7 +966,7 @@ public class GameTimerView : MonoBehaviour
         float delay = Tools.getDelayTime (ref lastEffectTime, minEffectTime);
         // Default (0) maps to scoreStyleDefault. Any style without its own case, including
         // FlyToScore, goes to the default fly-to-score path.
-        switch (style == 0 ? scoreStyleDefault : style) {
+        switch (style == ScoreDeltaStyle.Default ? scoreStyleDefault : style) {
         case ScoreDeltaStyle.FloatUp:
             animateDeltaEffectFloatUp (scoreAdd, got, delay, fromPos);
             break;
@@ -1021,7 +1018,7 @@ public class GameTimerView : MonoBehaviour
         Graphic got = setText (go, text);
         got.color = ColorController.textPrimary ();
 
-        Rect parentWorld = ((RectTransform)((xform).parent)).rect;
+        Rect parentWorld = ((RectTransform)xform.parent).rect;
         Rect rect = xform.screenRect (this.cameraUI);
         // Slides in from clockAnimDist label widths left of centre, springs to the centre, then
         // exits the same distance to the right. Height comes from the parent rect times
@@ -1081,7 +1078,7 @@ public class GameTimerView : MonoBehaviour
             break;
         }
 
-        Rect parentWorld = ((RectTransform)((xform).parent)).rect;
+        Rect parentWorld = ((RectTransform)xform.parent).rect;
         Rect rect = xform.screenRect (cameraUI);
         Vector3 ptS = new Vector3 (-infoAnimDist * rect.width, (parentWorld.height * infoAnimOffsetY) + infoAnimOffsetYPos, 0);
         Vector3 ptM = new Vector3 (0, (parentWorld.height * infoAnimOffsetY) + infoAnimOffsetYPos, 0);
@@ -1169,7 +1166,7 @@ public class GameTimerView : MonoBehaviour
             background.sprite = streakSprites [streakIndex];
         }
 
-        Rect parentWorld = ((RectTransform)((xform).parent)).rect;
+        Rect parentWorld = ((RectTransform)xform.parent).rect;
         Rect rect = xform.screenRect (cameraUI);
         Vector3 ptS = new Vector3 (-bonusAnimDist * rect.width, (parentWorld.height * bonusAnimOffsetY) + bonusAnimOffsetYPos, 0);
         Vector3 ptM = new Vector3 (0, (parentWorld.height * bonusAnimOffsetY) + bonusAnimOffsetYPos, 0);
@@ -1242,7 +1239,7 @@ public class GameTimerView : MonoBehaviour
         xform.localScale = Vector3.one;
         xform.localPosition = Vector3.zero;
 
-        Rect parentWorld = ((RectTransform)((xform).parent)).rect;
+        Rect parentWorld = ((RectTransform)xform.parent).rect;
         Rect rect = xform.screenRect (cameraUI);
         Vector3 ptS = new Vector3 (-bonusAnimDist * rect.width, (parentWorld.height * bonusAnimOffsetY) + bonusAnimOffsetYPos, 0);
         Vector3 ptM = new Vector3 (0, (parentWorld.height * bonusAnimOffsetY) + bonusAnimOffsetYPos, 0);
