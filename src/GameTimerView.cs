@@ -717,25 +717,23 @@ public class GameTimerView : MonoBehaviour
 		Vector3 deltaOffset;
 		Anims.Modes mode;
         Rect scoreWorldRect = score.transform.worldRect ();
+        deltaOffset = fromPos;
+        Vector3 endOffset = new Vector3 (Mathf.Lerp (scoreWorldRect.xMin, scoreWorldRect.center.x, 0.75f), scoreWorldRect.center.y, 0f);
+        endOffset += (Vector3.up) * Mathf.Lerp (-10f, 10f, UnityEngine.Random.value);
+        endOffset += Vector3.right * scoreOffsetSide * Mathf.Lerp (scoreSideOffsetMin, scoreSideOffsetMax, UnityEngine.Random.value);
+        mode = Anims.Modes.EaseOut;
+        Vector3 endOffset2 = endOffset - Vector3.right * 30f * scoreOffsetSide;
+
+        StartCoroutine (Anims.scale (go.transform, scoreScaleMax, 1.0f, scoreAnimTime, delay, Anims.Modes.EaseOut));
+        StartCoroutine (Anims.fadeIn (got, scoreFadeTime, delay, Anims.Modes.EaseInOut));
+
+        StartCoroutine (Anims.move (go.transform, deltaOffset, endOffset, scoreAnimTime, delay + scoreAnimFloatDelay, mode, delegate
         {
-            deltaOffset = fromPos;
-            Vector3 endOffset = new Vector3 (Mathf.Lerp (scoreWorldRect.xMin, scoreWorldRect.center.x, 0.75f), scoreWorldRect.center.y, 0f);
-            endOffset += (Vector3.up) * Mathf.Lerp (-10f, 10f, UnityEngine.Random.value);
-            endOffset += Vector3.right * scoreOffsetSide * Mathf.Lerp (scoreSideOffsetMin, scoreSideOffsetMax, UnityEngine.Random.value);
-            mode = Anims.Modes.EaseOut;
-            Vector3 endOffset2 = endOffset - Vector3.right * 30f * scoreOffsetSide;
-
-            StartCoroutine (Anims.scale (go.transform, scoreScaleMax, 1.0f, scoreAnimTime, delay, Anims.Modes.EaseOut));
-            StartCoroutine (Anims.fadeIn (got, scoreFadeTime, delay, Anims.Modes.EaseInOut));
-
-            StartCoroutine (Anims.move (go.transform, deltaOffset, endOffset, scoreAnimTime, delay + scoreAnimFloatDelay, mode, delegate
-            {
-                StartCoroutine (Anims.move (go.transform, endOffset, endOffset2, scoreAnimSlideTime, 0.0f, Anims.Modes.Linear));
-                StartCoroutine (Anims.fadeOut (got, scoreAnimSlideTime, 0.05f, Anims.Modes.EaseIn, delegate {
-                    go.SetActive (false);
-                }));
+            StartCoroutine (Anims.move (go.transform, endOffset, endOffset2, scoreAnimSlideTime, 0.0f, Anims.Modes.Linear));
+            StartCoroutine (Anims.fadeOut (got, scoreAnimSlideTime, 0.05f, Anims.Modes.EaseIn, delegate {
+                go.SetActive (false);
             }));
-        }
+        }));
     }
 
 	protected void animateDeltaEffectFloatMid (GameObject go, Graphic got, float delay, Vector3 fromPos)
@@ -910,31 +908,28 @@ public class GameTimerView : MonoBehaviour
         Vector3 fromCenter = score.transform.position;
 
         Vector3 fromPos = camera3D.WorldToScreenPoint (fromPos3D);
-        {
-            Ray ray = cameraUI.ScreenPointToRay (fromPos);
-            Plane plane = new Plane (Vector3.back, fromCenter);
-            float t = 0.0f;
-            if (plane.Raycast (ray, out t)) {
-                deltaOffset = ray.GetPoint (t);
-            } else {
-                deltaOffset = cameraUI.ScreenToWorldPoint (fromPos);
-            }
-            endOffset = new Vector3 (Mathf.Lerp (scoreWorldRect.xMin, scoreWorldRect.center.x, 0.75f), scoreWorldRect.center.y, 0f);
-            endOffset += (Vector3.up) * Mathf.Lerp (-10f, 10f, UnityEngine.Random.value);
-            endOffset += Vector3.right * scoreOffsetSide * Mathf.Lerp (scoreSideOffsetMin, scoreSideOffsetMax, UnityEngine.Random.value);
-            mode = Anims.Modes.EaseOut;
-            Vector3 endOffset2 = endOffset - Vector3.right * 30f * scoreOffsetSide;
-            StartCoroutine (Anims.scale (go.transform, scoreScaleMax, 1.0f, scoreAnimTime, delay, scoreScaleMode));
-            StartCoroutine (Anims.fadeIn (got, scoreFadeTime, delay, Anims.Modes.EaseInOut));
-            StartCoroutine (Anims.move (go.transform, deltaOffset, endOffset, scoreAnimTime, delay, mode, delegate
-            {
-                StartCoroutine (Anims.move (go.transform, endOffset, endOffset2, scoreAnimSlideTime, 0.0f, Anims.Modes.Linear));
-                StartCoroutine (Anims.fadeOut (got, scoreAnimSlideTime, 0.05f, Anims.Modes.EaseIn, delegate {
-                    go.SetActive (false);
-                }));
-            }));
-            return;
+        Ray ray = cameraUI.ScreenPointToRay (fromPos);
+        Plane plane = new Plane (Vector3.back, fromCenter);
+        float t = 0.0f;
+        if (plane.Raycast (ray, out t)) {
+            deltaOffset = ray.GetPoint (t);
+        } else {
+            deltaOffset = cameraUI.ScreenToWorldPoint (fromPos);
         }
+        endOffset = new Vector3 (Mathf.Lerp (scoreWorldRect.xMin, scoreWorldRect.center.x, 0.75f), scoreWorldRect.center.y, 0f);
+        endOffset += (Vector3.up) * Mathf.Lerp (-10f, 10f, UnityEngine.Random.value);
+        endOffset += Vector3.right * scoreOffsetSide * Mathf.Lerp (scoreSideOffsetMin, scoreSideOffsetMax, UnityEngine.Random.value);
+        mode = Anims.Modes.EaseOut;
+        Vector3 endOffset2 = endOffset - Vector3.right * 30f * scoreOffsetSide;
+        StartCoroutine (Anims.scale (go.transform, scoreScaleMax, 1.0f, scoreAnimTime, delay, scoreScaleMode));
+        StartCoroutine (Anims.fadeIn (got, scoreFadeTime, delay, Anims.Modes.EaseInOut));
+        StartCoroutine (Anims.move (go.transform, deltaOffset, endOffset, scoreAnimTime, delay, mode, delegate
+        {
+            StartCoroutine (Anims.move (go.transform, endOffset, endOffset2, scoreAnimSlideTime, 0.0f, Anims.Modes.Linear));
+            StartCoroutine (Anims.fadeOut (got, scoreAnimSlideTime, 0.05f, Anims.Modes.EaseIn, delegate {
+                go.SetActive (false);
+            }));
+        }));
     }
 
     /// <summary>
