@@ -3,13 +3,13 @@
 /// </summary>
 public interface ICardGameDelegate
 {
-    //Button the mouse, or toucht the screen.
+    //Button the mouse, or touch the screen.
     bool pickupCard(PlayingCard card, bool forced = false);
 
     //Let the mouse/finger off without more.
     void dropCard(PlayingCard card, bool onlyToParent = false);
 
-    //Move the card while the mouse (mouse download) or finger (touch) is still down.
+    //Move the card while the mouse (mouse down) or finger (touch) is still down.
     void dragCard(PlayingCard card);
 
     //= mouse click or finger touch and lift (without drag)
